@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class CFX_AutoRotate : MonoBehaviour
+{
+	public Vector3 rotation;
+
+	public Space space = Space.Self;
+	
+	void Update()
+	{
+		// rotation is in degrees per second on each axis, so the speed does not depend on frame
+		// rate.
+		transform.Rotate(rotation * Time.deltaTime, space);
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+
+public class CFX_Demo_Translate : MonoBehaviour
+{
+	public float speed = 30.0f;
+	public Vector3 rotation = Vector3.forward;
+	public Vector3 axis = Vector3.forward;
+	public bool gravity;
+
+	Vector3 dir;
+
+	void Start()
+	{
+		dir = new Vector3(Random.Range(0.0f, 360.0f), Random.Range(0.0f, 360.0f), Random.Range(0.0f, 360.0f));
+		dir.Scale(rotation);
+		// The random values become local Euler angles on the axes left by rotation. Update then
+		// moves along axis from this facing.
+		transform.localEulerAngles = dir;
+	}
+
+	void Update()
+	{
+		transform.Translate(axis * speed * Time.deltaTime, Space.Self);
+	}
+}
