@@ -75,7 +75,7 @@ namespace UnityEngine
 
         /// <summary>Read back from the rotation matrix, each angle in 0..360.</summary>
         public Vector3 eulerAngles => new Vector3(
-            Degrees(Math.Asin(Math.Clamp(-2 * (y * z - w * x), -1, 1))),
+            Degrees(Math.Asin(Math.Clamp(2 * (w * x - y * z), -1, 1))),
             Degrees(Math.Atan2(2 * (x * z + w * y), 1 - 2 * (x * x + y * y))),
             Degrees(Math.Atan2(2 * (x * y + w * z), 1 - 2 * (x * x + z * z))));
 
