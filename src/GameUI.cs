@@ -263,6 +263,9 @@ public class GameUI : UIController
             if (challengeRounds <= 0)
             {
                 challengeMode = false;
+                // Prevents the first tap after the challenge from counting as a combo with the
+                // last challenge tap.
+                lastPlayerPoint = -1;
                 playedCard.sprite = cardCover;
                 playedCard.enabled = true;
                 ChallengeResult.SetActive(false);
@@ -616,9 +619,6 @@ public class GameUI : UIController
     {
         challengeMode = true;
         challengeRounds = 0;
-        // Prevents the first tap after the challenge from counting as a combo with a tap made
-        // before it.
-        lastPlayerPoint = -1;
         countDown.SetActive(false);
         for (int i = 0; i < 4; i++)
         {
