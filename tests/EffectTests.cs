@@ -9,8 +9,11 @@ public class EffectTests : Fresh
     [Fact]
     public void AutoDestructWaitsForChildSystemsThenDestroys()
     {
-        var fx = Add<CFX_AutoDestructShuriken>(c => c.GetComponent<ParticleSystem>().loop = false);
-        fx.GetComponent<ParticleSystem>().duration = 1;
+        var fx = Add<CFX_AutoDestructShuriken>(c =>
+        {
+            c.GetComponent<ParticleSystem>().loop = false;
+            c.GetComponent<ParticleSystem>().duration = 1;
+        });
         var child = new GameObject("child").AddComponent<ParticleSystem>();
         child.loop = false;
         child.duration = 2;

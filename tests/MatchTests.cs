@@ -114,7 +114,9 @@ public class MatchTests : Fresh
     {
         Start(2, 0, 1);
         Play(18, card => card % 2);
-        Engine.Run(2);
+        MenuTests.Do("click PauseBt", "wait 10");
+        Assert.False(Game.ChallengeUI.activeSelf);
+        MenuTests.Do("click ResumeGame");
         Assert.True(Game.ChallengeUI.activeSelf);
         Assert.False(Game.GameHandsUI.activeSelf);
         Engine.Run(3);
@@ -150,7 +152,9 @@ public class MatchTests : Fresh
     {
         Start(1, 0, 1);
         Play(8, card => card % 2);
+        int swaps = Game.cardSwap.played.Count;
         MenuTests.Do("click PauseBt", "wait 5");
+        Assert.Equal(swaps, Game.cardSwap.played.Count);
         Assert.Same(Game.cardList[7], Game.playedCard.sprite);
         Assert.DoesNotContain(Game.playerButtons, CanTap);
         MenuTests.Do("click ResumeGame", "wait 0.3");
