@@ -104,16 +104,27 @@ public static class Player
                 UnityEngine.Object.Destroy(go);
                 return $"{component} has no field {pair[0]}";
             }
-            var t = target.field.FieldType;
-            target.field.SetValue(target.c,
-                t == typeof(Vector3) ? new Vector3(Number(pair[1].Split(',')[0]), Number(pair[1].Split(',')[1]), Number(pair[1].Split(',')[2]))
-                : t == typeof(Transform) ? Named(pair[1]).First().transform
-                : t.IsEnum ? Enum.Parse(t, pair[1])
-                : t == typeof(bool) ? bool.Parse(pair[1])
-                : Convert.ChangeType(Number(pair[1]), t, CultureInfo.InvariantCulture));
+            target.field.SetValue(target.c, Parse(pair[1], target.field.FieldType));
         }
         go.SetActive(true);
         return null;
+    }
+
+    /// <summary>A number, true/false, x,y,z, an enum's name, or another object's name for a Transform.</summary>
+    static object Parse(string value, Type type)
+    {
+        if (type == typeof(Vector3))
+        {
+            var xyz = value.Split(',').Select(Number).ToArray();
+            return new Vector3(xyz[0], xyz[1], xyz[2]);
+        }
+        if (type == typeof(Transform))
+            return Named(value).First().transform;
+        if (type.IsEnum)
+            return Enum.Parse(type, value);
+        if (type == typeof(bool))
+            return bool.Parse(value);
+        return Convert.ChangeType(Number(value), type, CultureInfo.InvariantCulture);
     }
 
     static IEnumerable<(string, string)> State(GameObject g)
@@ -128,7 +139,7 @@ public static class Player
         yield return ("at", $"{g.transform.position} facing {g.transform.eulerAngles}");
     }
 
-    /// <summary>Prints each sound heard and each property that changed since the last report.</summary>
+    /// <summary>Prints each sound heard, each property that changed since the last report, and each shown object destroyed.</summary>
     static void Report(Dictionary<(GameObject, string), string> last)
     {
         foreach (var clip in AudioSource.heard)
@@ -138,6 +149,9 @@ public static class Player
         foreach (var (key, value) in now)
             if ((last.TryGetValue(key, out var old) ? old : unset[key.Item2]) != value)
                 Console.WriteLine(key.Item2 == "" ? $"{key.Item1.name}: {value}" : $"{key.Item1.name} {key.Item2}: {value}");
+        foreach (var ((g, property), value) in last)
+            if (!g && property == "" && value == "shown")
+                Console.WriteLine($"{g.name}: gone");
         last.Clear();
         foreach (var (key, value) in now)
             last[key] = value;
