@@ -27,8 +27,11 @@ public static class Scenes
         Make(name, parent, shown).AddComponent<T>();
 
     /// <summary>Array items are named after their field, as PlayerNames[0].</summary>
+    static GameObject[] Make(string field, int count, GameObject parent, bool shown = true) =>
+        Enumerable.Range(0, count).Select(i => Make($"{field}[{i}]", parent, shown)).ToArray();
+
     static T[] Make<T>(string field, int count, GameObject parent, bool shown = true) where T : Component =>
-        Enumerable.Range(0, count).Select(i => Make<T>($"{field}[{i}]", parent, shown)).ToArray();
+        Make(field, count, parent, shown).Select(g => g.AddComponent<T>()).ToArray();
 
     static Button MakeButton(string name, GameObject parent, Action onClick, bool shown = true)
     {
@@ -82,9 +85,9 @@ public static class Scenes
         ui.PlayerUI = Make("PlayerUI", null, false);
         ui.PlayerNameUI = Make("PlayerNameUI", null, false);
         ui.HelpUI = Make("HelpUI", null, false);
-        ui.PlayerSelectionUI = Enumerable.Range(0, 3).Select(i => Make($"PlayerSelectionUI[{i}]", ui.PlayerNameUI)).ToArray();
+        ui.PlayerSelectionUI = Make("PlayerSelectionUI", 3, ui.PlayerNameUI);
         ui.PlayerNames = ui.PlayerSelectionUI.Select((seat, i) => Make<InputField>($"PlayerNames[{i}]", seat)).ToArray();
-        ui.PlayerCheckUI = Enumerable.Range(0, 3).Select(i => Make($"PlayerCheckUI[{i}]", ui.PlayerUI, false)).ToArray();
+        ui.PlayerCheckUI = Make("PlayerCheckUI", 3, ui.PlayerUI, false);
         ui.helpStepImage = Make<Image>("helpStepImage", ui.HelpUI);
         ui.nextBt = MakeButton("nextBt", ui.HelpUI, ui.NextHelpStep).gameObject;
         ui.checkBt = MakeButton("checkBt", ui.HelpUI, ui.CloseHelpMenu, false).gameObject;
@@ -148,7 +151,7 @@ public static class Scenes
         ui.ResultUI = Make("ResultUI", null, false);
         ui.EmpateUI = Make("EmpateUI", ui.ResultUI);
         ui.VencedorUI = Make("VencedorUI", ui.ResultUI);
-        ui.resultBox = Enumerable.Range(0, 2).Select(i => Make($"resultBox[{i}]", ui.ResultUI)).ToArray();
+        ui.resultBox = Make("resultBox", 2, ui.ResultUI);
         ui.resultName = Make<Text>("resultName", 4, ui.ResultUI);
         ui.resultScore = Make<Text>("resultScore", 4, ui.ResultUI);
         ui.resultSprite = Make<Image>("resultSprite", 4, ui.ResultUI);
