@@ -37,14 +37,16 @@ public class GameManager : MonoBehaviour
 
         //If instance already exists and it's not this:
         else if (instance != this)
-
+        {
             //Then destroy this. This enforces our singleton pattern, meaning there can only ever be one instance of a GameManager.
             Destroy(gameObject);
+            return;
+        }
 
         //Sets this to not be destroyed when reloading scene
         DontDestroyOnLoad(gameObject);
 
-        // Runs even on a duplicate being destroyed, so it enters the first state again.
+        // Only the surviving manager enters the first state; a duplicate has returned above.
         InitGame();
     }
 

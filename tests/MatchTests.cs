@@ -236,6 +236,8 @@ public class MatchTests : Fresh
         MenuTests.Do("click PauseBt", "click OpenHome");
         var menu = GameObject.FindWithTag(SMState.controllerTag).GetComponent<MenuUI>();
         Assert.Same(menu.MainMenuUI, menu.currentUI);
+        // Opened once: the scene's own manager, a duplicate, enters no state.
+        Assert.Null(menu.previousUI);
         Assert.True(menu.MainMenuUI.activeInHierarchy);
         Assert.True(menu.soundOff.activeSelf);
         Assert.Same(manager, GameManager.instance);
