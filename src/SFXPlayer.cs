@@ -1,13 +1,14 @@
 using UnityEngine;
 using UnityEngine.UI;
 
+// Wakes before other scripts, so UIController's Awake finds the source already set.
+[DefaultExecutionOrder(-1)]
 public class SFXPlayer : MonoBehaviour
 {
     public AudioClip[] sfxPlayList;
     public AudioSource sfxSource;
     
-    // Start is called before the first frame update
-    void Start()
+    void Awake()
     {
         if (sfxSource == null)
         {

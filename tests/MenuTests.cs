@@ -113,6 +113,9 @@ public class MenuTests : Fresh
         Do("click MuteSound");
         Assert.True(Menu.soundOff.activeSelf);
         Assert.Equal(0, Menu.bgmPlayer.volume);
+        // The match scene's effects player is left to find its audio source itself.
+        var build = Engine.scenes[1];
+        Engine.scenes[1] = () => { build(); Object.FindObjectOfType<SFXPlayer>().sfxSource = null; };
         StartMatch(0, new[] { 0, 1 });
         AudioSource.heard.Clear();
 

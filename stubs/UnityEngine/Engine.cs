@@ -140,12 +140,15 @@ namespace UnityEngine
             loading = true;
             scenes[op.sceneBuildIndex]();
             loading = false;
-            foreach (var g in objects.Skip(first).ToList())
-                foreach (var c in g.components.ToList())
-                    if (!c.awake && g.activeInHierarchy)
-                        c.Activate();
+            foreach (var c in objects.Skip(first).SelectMany(g => g.components).OrderBy(WakeOrder).ToList())
+                if (!c.awake && c.gameObject.activeInHierarchy)
+                    c.Activate();
             op.isDone = true;
         }
+
+        /// <summary>Scripts marked with a lower order wake first; the rest keep the order they were made in.</summary>
+        static int WakeOrder(Component c) =>
+            (c.GetType().GetCustomAttributes(typeof(DefaultExecutionOrder), true).FirstOrDefault() as DefaultExecutionOrder)?.order ?? 0;
 
         internal static AsyncOperation QueueLoad(int sceneBuildIndex)
         {
@@ -153,6 +156,14 @@ namespace UnityEngine
             loads.Enqueue(op);
             return op;
         }
+    }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DefaultExecutionOrder : Attribute
+    {
+        public readonly int order;
+
+        public DefaultExecutionOrder(int order) => this.order = order;
     }
 
     public class AsyncOperation
