@@ -565,8 +565,11 @@ public class GameUI : UIController
     void OnRandomBonus()
     {
         bonusHandMode = true;
-        // The upper bound is exclusive, so any of seats 0 to 2 can be drawn.
-        bonusHandIndex = UnityEngine.Random.Range(0,3);
+        // The upper bound is exclusive, so any of seats 0 to 2 can be drawn; an unused seat is
+        // drawn again.
+        do
+            bonusHandIndex = UnityEngine.Random.Range(0,3);
+        while (!playersData.activePlayer[bonusHandIndex]);
     }
 
     //set bonus round where last player will have extra points
