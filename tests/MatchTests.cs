@@ -99,7 +99,7 @@ public class MatchTests : Fresh
             }
             if (special)
                 specials.Add(card);
-            int seat = hand && card != 16 && seats.Contains(named) ? named : cycle[card % cycle.Length];
+            int seat = hand && card != 16 ? named : cycle[card % cycle.Length];
             Tap(seat);
             int expected = hand ? (seat == named ? 3 : 1) : special ? 3 : seat == last ? 2 : 1;
             Assert.Equal(before[seat] + expected, Game.playerScore[seat]);
