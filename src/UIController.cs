@@ -19,10 +19,10 @@ public class UIController : MonoBehaviour
     /// </summary>
     private void Awake()
     {
-        if ((bool) GameManager.instance)
+        if (GameManager.instance)
             isSound = !GameManager.instance.isSound;
 
-        if ((bool) bgmPlayer)
+        if (bgmPlayer)
             MuteSound();
         else
             MuteSFX();
@@ -34,7 +34,7 @@ public class UIController : MonoBehaviour
     /// </summary>
     private void OnDestroy()
     {
-        if ((bool) GameManager.instance)
+        if (GameManager.instance)
             GameManager.instance.isSound = isSound;
     }
 
